@@ -351,6 +351,7 @@ namespace Blitzrechnen
                 }
 
                 wrongAnswer = false;
+                timeWasUp = false;
                 running = true;
                 myStopwatch.Reset();
                 myStopwatch.Start();
@@ -373,7 +374,8 @@ namespace Blitzrechnen
 
         private void Grid_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            bool raceWasRunning = t.IsEnabled;
+            bool raceWasRunning = running;
+            bool timerWasRunning = t.IsEnabled;
             t.IsEnabled = false;
             myStopwatch.Stop();
             CalculationText.Opacity = 0;
@@ -400,7 +402,7 @@ namespace Blitzrechnen
             }
             else
             {
-                t.IsEnabled = true;
+                t.IsEnabled = timerWasRunning;
                 CalculationText.Opacity = 1;
                 myStopwatch.Start();
             }
@@ -408,7 +410,8 @@ namespace Blitzrechnen
 
         private void ButtonStop_Click(object sender, RoutedEventArgs e)
         {
-            bool raceWasRunning = t.IsEnabled;
+            bool raceWasRunning = running;
+            bool timerWasRunning = t.IsEnabled;
             t.IsEnabled = false;
             myStopwatch.Stop();
             CalculationText.Opacity = 0;
@@ -422,7 +425,7 @@ namespace Blitzrechnen
                 }
                 else
                 {
-                    t.IsEnabled = true;
+                    t.IsEnabled = timerWasRunning;
                     CalculationText.Opacity = 1;
                     myStopwatch.Start();
                 }
