@@ -31,7 +31,7 @@ namespace Blitzrechnen
         private const int GAMEMODE_ADD20 = 5;
         private Duration globalDuration = new Duration(new TimeSpan(0, 0, 2));
         Random rnd = new Random();
-        DispatcherTimer t = new DispatcherTimer();
+        DispatcherTimer timer = new DispatcherTimer();
         private int Solution = 0;
         private string Calculation = "";
         private Stopwatch myStopwatch;
@@ -39,9 +39,9 @@ namespace Blitzrechnen
         public Window1()
         {
             InitializeComponent();
-            t.Interval = new TimeSpan(0, 0, 0, 0, 1000 / TIMERUPDATE);
-            t.IsEnabled = false;
-            t.Tick += new EventHandler(t_Tick);
+            timer.Interval = new TimeSpan(0, 0, 0, 0, 1000 / TIMERUPDATE);
+            timer.IsEnabled = false;
+            timer.Tick += new EventHandler(timer_Tick);
 
             UIButton.Content = "  Start  ";
             StopButton.Visibility = Visibility.Hidden;
@@ -65,7 +65,7 @@ namespace Blitzrechnen
             myStopwatch = new Stopwatch();
         }
 
-        private void t_Tick(object sender, EventArgs e)
+        private void timer_Tick(object sender, EventArgs e)
         {
             if (running)
             {
@@ -75,7 +75,7 @@ namespace Blitzrechnen
                 Canvas.SetTop(CalculationText, h);
                 if (myHeight >= (TIMERUPDATE * MAXSECS))
                 {
-                    t.IsEnabled = false;
+                    timer.IsEnabled = false;
                     System.Media.SystemSounds.Asterisk.Play();
                     wrongAnswer = true;
                     timeWasUp = true;
@@ -120,7 +120,7 @@ namespace Blitzrechnen
                 }
                 else
                 {
-                    t.IsEnabled = false;
+                    timer.IsEnabled = false;
                     Points = Points - 1;
                     wrongAnswer = true;
                     System.Media.SystemSounds.Beep.Play();
@@ -259,7 +259,7 @@ namespace Blitzrechnen
             }
             else
             {
-                t.IsEnabled = false;
+                timer.IsEnabled = false;
                 running = false;
                 if (Points > HiScore)
                 {
@@ -356,7 +356,7 @@ namespace Blitzrechnen
                 myStopwatch.Reset();
                 myStopwatch.Start();
                 NewCalculation();
-                t.IsEnabled = true;
+                timer.IsEnabled = true;
             }
             else
             {
@@ -368,15 +368,15 @@ namespace Blitzrechnen
                     NewCalculation();
                 }
 
-                t.IsEnabled = true;
+                timer.IsEnabled = true;
             }
         }
 
         private void Grid_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
             bool raceWasRunning = running;
-            bool timerWasRunning = t.IsEnabled;
-            t.IsEnabled = false;
+            bool timerWasRunning = timer.IsEnabled;
+            timer.IsEnabled = false;
             myStopwatch.Stop();
             CalculationText.Opacity = 0;
             MessageBoxResult abort;
@@ -402,7 +402,7 @@ namespace Blitzrechnen
             }
             else
             {
-                t.IsEnabled = timerWasRunning;
+                timer.IsEnabled = timerWasRunning;
                 CalculationText.Opacity = 1;
                 myStopwatch.Start();
             }
@@ -411,8 +411,8 @@ namespace Blitzrechnen
         private void ButtonStop_Click(object sender, RoutedEventArgs e)
         {
             bool raceWasRunning = running;
-            bool timerWasRunning = t.IsEnabled;
-            t.IsEnabled = false;
+            bool timerWasRunning = timer.IsEnabled;
+            timer.IsEnabled = false;
             myStopwatch.Stop();
             CalculationText.Opacity = 0;
             if (raceWasRunning)
@@ -425,7 +425,7 @@ namespace Blitzrechnen
                 }
                 else
                 {
-                    t.IsEnabled = timerWasRunning;
+                    timer.IsEnabled = timerWasRunning;
                     CalculationText.Opacity = 1;
                     myStopwatch.Start();
                 }
