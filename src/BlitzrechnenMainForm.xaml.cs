@@ -70,8 +70,7 @@ namespace Blitzrechnen
             if (running)
             {
                 myHeight += 1;
-                double h = myHeight;
-                h = h * Playground.ActualHeight / MAXSECS / TIMERUPDATE;
+                double h = myHeight * Playground.ActualHeight / MAXSECS / TIMERUPDATE;
                 Canvas.SetTop(CalculationText, h);
                 if (myHeight >= (TIMERUPDATE * MAXSECS))
                 {
@@ -89,8 +88,7 @@ namespace Blitzrechnen
         private void resultButton_Click(object sender, RoutedEventArgs e)
         {
             string myString = e.Source.ToString(); // So kommt man an den Text des geklickten Button
-            string[] ss;
-            ss = myString.Split(new char[] { ' ' }, 3);
+            string[] ss = myString.Split(new char[] { ' ' }, 3);
             Click(ss[1]);
         }
 
@@ -254,7 +252,7 @@ namespace Blitzrechnen
                 CalcsUpTilNow = CalcsUpTilNow + 1;
                 TriesLabel.Content = "Versuch " + CalcsUpTilNow.ToString() + " von " + MAXCALCS.ToString();
                 myHeight = 0;
-                Canvas.SetTop(CalculationText, (double)myHeight);
+                Canvas.SetTop(CalculationText, myHeight);
                 CalculationText.Text = Calculation;
             }
             else
@@ -300,7 +298,7 @@ namespace Blitzrechnen
                         "  Punkte: " + Points.ToString() +
                         "  Rekord: " + HiScore.ToString() +
                         "  Rechenart: " + gamemodeString +
-                        "  Dauer in Sekunden: " + ((int)(myStopwatch.ElapsedMilliseconds / 1000)).ToString()
+                        "  Dauer in Sekunden: " + (myStopwatch.ElapsedMilliseconds / 1000).ToString()
                         );
                 }
                 sw.Flush();
